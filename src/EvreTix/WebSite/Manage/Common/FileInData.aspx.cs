@@ -72,7 +72,7 @@ namespace EvreTix.WebSite.Manage.Common
                 int Gid = DataConverter.CLng(Request.QueryString["Gid"]);
                 M_CommonData tmpCommonData = bc.GetCommonData(Gid);
                 DataTable dt = bc.Sel(Gid);
-                DataTable odt = bc.Selt(tmpCommonData.TableName, DataConvert.CLng(dt.Rows[0]["ItemID"].ToString()));
+                DataTable odt = bc.Selt(tmpCommonData.TableName, DataConverter.CLng(dt.Rows[0]["ItemID"].ToString()));
                 if (odt.Rows.Count > 0 && odt.Rows[0][ViewState["FieldName"].ToString()] != null)
                 {
                     try
@@ -88,7 +88,7 @@ namespace EvreTix.WebSite.Manage.Common
                             tips = "图片";
                             byte[] fileData = (byte[])odt.Rows[0][ViewState["FieldName"].ToString()];
                             string str = "";
-                            str = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + Request.QueryString["Gid"] + "&ModeID=" + ViewState["ModelId"] + "&FileName=" + ViewState["FieldName"] + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelID"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                            str = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + Request.QueryString["Gid"] + "&ModeID=" + ViewState["ModelId"] + "&FileName=" + ViewState["FieldName"] + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
                             TxtView.Text = str;
                             FupFile.Visible = false;
                             BtnUpload.Visible = false;
@@ -185,13 +185,13 @@ namespace EvreTix.WebSite.Manage.Common
                 string file_type = FupFile.PostedFile.ContentType;
                 int file_length = FupFile.PostedFile.ContentLength;
                 InitEntity();
-                LblMessage.Text = tips+"入库成功！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelID"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                LblMessage.Text = tips+"入库成功！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
                 BtnUpload.Visible = false;
                 FupFile.Visible = false;
             }
             catch
             {
-                LblMessage.Text = tips + "入库失败！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelID"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                LblMessage.Text = tips + "入库失败！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
             }
         }
 
@@ -274,7 +274,7 @@ namespace EvreTix.WebSite.Manage.Common
             ModelID = Request.QueryString["ModelID"];
             FieldName = Request.QueryString["FieldName"];
             M_CommonData tmpCommonData = bc.GetCommonData(DataConverter.CLng(Gid));
-            DataSet GetFields = Model.ModelFieldSet(DataConvert.CLng(ModelID));
+            DataSet GetFields = Model.ModelFieldSet(DataConverter.CLng(ModelID));
             DataTable DT = GetFields.Tables[0];
             if (GetFields != null && GetFields.Tables.Count > 0 && GetFields.Tables[0].Rows.Count > 0)
             {

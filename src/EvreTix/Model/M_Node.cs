@@ -1,0 +1,6 @@
+namespace EvreTix.Model
+{
+    public class M_Node
+    {
+    }
+}

@@ -1,0 +1,3 @@
+CREATE TABLE IF NOT EXISTS CommonModel (GeneralID INTEGER PRIMARY KEY, ItemID INTEGER, TableName TEXT);
+CREATE TABLE IF NOT EXISTS ModelField (ModelID INTEGER, FieldName TEXT, FieldType TEXT, Content TEXT);
+CREATE TABLE IF NOT EXISTS UserBaseField (FieldName TEXT, FieldType TEXT, Content TEXT);

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="EvreTix.WebSite.Manage.Content.ShowPic" %>
