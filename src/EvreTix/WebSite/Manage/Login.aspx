@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="EvreTix.WebSite.Manage.Login" %>
 <!DOCTYPE html>
 <html>
-<head><title>登录</title></head>
+<head><meta charset="utf-8" /><title>登录</title></head>
 <body>
     <form id="form1" runat="server">
         <p>用户名 <asp:TextBox ID="TxtName" runat="server" /></p>

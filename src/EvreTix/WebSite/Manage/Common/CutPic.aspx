@@ -2,6 +2,7 @@
 <!DOCTYPE html>
 <html>
 <head>
+    <meta charset="utf-8" />
     <title>截取图片</title>
     <script type="text/javascript">
         function retn(url) {

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="EvreTix.WebSite.Manage.Common.FileInData" %>
 <!DOCTYPE html>
 <html>
-<head><title>文件入库</title></head>
+<head><meta charset="utf-8" /><title>文件入库</title></head>
 <body>
     <form id="form1" runat="server">
         <div id="divFile" runat="server"><asp:LinkButton ID="lbtn1" runat="server" Text="下载文件" OnClick="lbtn1_Click" /></div>
