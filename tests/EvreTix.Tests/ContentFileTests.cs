@@ -37,6 +37,7 @@ namespace EvreTix.Tests
             var response = await site.Client.GetAsync(link);
             Assert.Equal("image/png", response.Content.Headers.ContentType.MediaType);
             Assert.Equal(file, await response.Content.ReadAsByteArrayAsync());
+            Assert.Contains("&NodeId=it%27s&re=1'>重新上传</a>", await site.Client.GetStringAsync("Manage/Common/FileInData.aspx?Gid=1&ModelID=1&FieldName=Pic&Showtype=0&NodeId=it's"));
             // a field that holds nothing keeps the upload
             Assert.Contains("id=\"FupFile\"", await site.Client.GetStringAsync("Manage/Common/FileInData.aspx?Gid=2&ModelID=1&FieldName=Pic&Showtype=0&NodeId=0"));
         }

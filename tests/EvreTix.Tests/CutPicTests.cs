@@ -25,13 +25,14 @@ namespace EvreTix.Tests
             bmp[28] = 24;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, bmp);
+            File.WriteAllBytes(Path.Combine(SiteFixture.Site, "UploadFiles/it's.bmp"), bmp);
         }
 
-        private Task<string> Cut(int x, int y, int width, int height)
+        private Task<string> Cut(int x, int y, int width, int height, string pic = "a.bmp")
         {
             var fields = new Dictionary<string, string>
             {
-                ["iP"] = "/UploadFiles/a.bmp?old", ["iw"] = "40", ["ih"] = "30",
+                ["iP"] = "/UploadFiles/" + pic + "?old", ["iw"] = "40", ["ih"] = "30",
                 ["ix"] = x.ToString(), ["iy"] = y.ToString(), ["ipw"] = width.ToString(), ["iph"] = height.ToString(), ["BtnCut"] = "截取"
             };
             return site.PostBack("Manage/Common/CutPic.aspx", fields).Result.Content.ReadAsStringAsync();
@@ -45,6 +46,8 @@ namespace EvreTix.Tests
             byte[] png = File.ReadAllBytes(file);
             Assert.Equal(20, BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)));
             Assert.Equal(10, BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)));
+            // a quote in the picture's name stays inside the script's string
+            Assert.Matches(@"retn\('/UploadFiles/it\\u0027s\.bmp\?[A-Za-z0-9]{5}'\)", await Cut(10, 5, 20, 10, "it's.bmp"));
         }
 
         [Fact]

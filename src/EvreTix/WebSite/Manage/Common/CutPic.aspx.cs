@@ -88,10 +88,11 @@ public class manage_Common_CutPic : CustomerPageAction, IRequiresSessionState
         //save it to server!
         map1.Save(_PPath);
         ig.Dispose();
+        bmp.Dispose();
         //close out
         map1.Dispose();
 
-        ClientScript.RegisterStartupScript(typeof(string), "script", "<script>  retn('" + ImgFile + "?" + function.GetRandomString(5) + "')</script>");
+        ClientScript.RegisterStartupScript(typeof(string), "script", "<script>  retn('" + HttpUtility.JavaScriptStringEncode(ImgFile) + "?" + function.GetRandomString(5) + "')</script>");
     }
 
 }

@@ -88,7 +88,7 @@ namespace EvreTix.WebSite.Manage.Common
                             tips = "图片";
                             byte[] fileData = (byte[])odt.Rows[0][ViewState["FieldName"].ToString()];
                             string str = "";
-                            str = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + Request.QueryString["Gid"] + "&ModeID=" + ViewState["ModelId"] + "&FileName=" + ViewState["FieldName"] + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                            str = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + HttpUtility.UrlEncode(Request.QueryString["Gid"]) + "&ModeID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FileName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
                             TxtView.Text = str;
                             FupFile.Visible = false;
                             BtnUpload.Visible = false;
@@ -174,7 +174,8 @@ namespace EvreTix.WebSite.Manage.Common
                 return;
             }
             m_FileExtArr = SiteConfig.SiteOption.UploadPicExts;
-            m_MaxFileSize = DataConverter.CLng(SiteConfig.SiteOption.UploadPicMaxSize);
+            if (m_MaxFileSize <= 0)
+                m_MaxFileSize = DataConverter.CLng(SiteConfig.SiteOption.UploadPicMaxSize);
             if (FupFile.FileContent.Length > m_MaxFileSize * 1024)
             {
                 ReturnManage("上传的文件超过限制的" + m_MaxFileSize + "KB大小");
@@ -185,13 +186,13 @@ namespace EvreTix.WebSite.Manage.Common
                 string file_type = FupFile.PostedFile.ContentType;
                 int file_length = FupFile.PostedFile.ContentLength;
                 InitEntity();
-                LblMessage.Text = tips+"入库成功！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                LblMessage.Text = tips+"入库成功！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
                 BtnUpload.Visible = false;
                 FupFile.Visible = false;
             }
             catch
             {
-                LblMessage.Text = tips + "入库失败！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + ViewState["Showtype"] + "&ModelID=" + ViewState["ModelId"] + "&FieldName=" + ViewState["FieldName"] + "&NodeId=" + ViewState["NodeId"] + "&re=1'>重新上传</a>";
+                LblMessage.Text = tips + "入库失败！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
             }
         }
 
@@ -212,8 +213,8 @@ namespace EvreTix.WebSite.Manage.Common
                 }
                 string tmpfileext = m_FileExtArr.Replace("|", ","); //兼容以前的方式
                 string sext = "," + tmpfileext;
-                int s = sext.IndexOf(sstr);
-                if (s > 0)
+                int s = (sext + ",").IndexOf("," + sstr + ",");
+                if (s >= 0)
                 {
                     return true;
                 }
