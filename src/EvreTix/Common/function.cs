@@ -26,7 +26,7 @@ namespace EvreTix.Common
         /// <summary>
         /// 访问规则：禁止访问的地址得到 403 并结束输出
         /// </summary>
-        public static void AccessRulo()
+        public static void AccessRule()
         {
             HttpContext context = HttpContext.Current;
             string ip = context.Request.UserHostAddress;

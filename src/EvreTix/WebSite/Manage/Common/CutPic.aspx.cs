@@ -67,12 +67,12 @@ public class manage_Common_CutPic : CustomerPageAction, IRequiresSessionState
     public void ResetImg(string ImgFile, int PicWidth, int PicHeight, int PointX, int PointY, int CutWidth, int CutHeight)
     {
 
-        string _PPath = Server.MapPath(ImgFile);
+        string physicalPath = Server.MapPath(ImgFile);
 
         System.Drawing.Rectangle section = new System.Drawing.Rectangle(PointX, PointY, CutWidth, CutHeight);
 
         //read original image
-        System.Drawing.Image ig = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(_PPath)));
+        System.Drawing.Image ig = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(physicalPath)));
         if (ig.Width < PointX + CutWidth || ig.Height < PointY + CutHeight)
         {
             this.ClientScript.RegisterStartupScript(typeof(string), "script", "<script> document.write('截取的区域超过了图片本身的高度、宽度.');</script>");
@@ -86,7 +86,7 @@ public class manage_Common_CutPic : CustomerPageAction, IRequiresSessionState
 
 
         //save it to server!
-        map1.Save(_PPath);
+        map1.Save(physicalPath);
         ig.Dispose();
         bmp.Dispose();
         //close out

@@ -56,7 +56,7 @@ namespace EvreTix.WebSite.Manage.Common
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            function.AccessRulo();
+            function.AccessRule();
             badmin.CheckIsLogin();
             ViewState["NodeId"] = string.IsNullOrEmpty(Request.QueryString["NodeId"]) ? "0" : Request.QueryString["NodeId"];
             ViewState["ModelId"] = Request.QueryString["ModelID"];
@@ -156,10 +156,10 @@ namespace EvreTix.WebSite.Manage.Common
         {
             System.IO.Stream fs = FupFile.PostedFile.InputStream;
             int size = FupFile.PostedFile.ContentLength;
-            byte[] thumbnailPath = new byte[size];
-            fs.Read(thumbnailPath, 0, size);
+            byte[] fileBytes = new byte[size];
+            fs.Read(fileBytes, 0, size);
             string fileName = GetFileName(FupFile.PostedFile.FileName);
-            GetScriptByModuleName(thumbnailPath, size);
+            GetScriptByModuleName(fileBytes, size);
         }
         private string tips = "文件";
         protected void BtnUpload_Click(object sender, EventArgs e)
@@ -168,7 +168,7 @@ namespace EvreTix.WebSite.Manage.Common
             String path = this.FupFile.FileName;
             string exLower = Path.GetExtension(path).ToLower();
             ViewState["Lower"] = exLower;
-            if (!chackext(exLower.Replace(".", "")))
+            if (!checkext(exLower.Replace(".", "")))
             {
                 ReturnManage("上传的文件不是符合扩展名" + m_FileExtArr + "的文件");
                 return;
@@ -201,7 +201,7 @@ namespace EvreTix.WebSite.Manage.Common
         /// </summary>
         /// <param name="sstr">文件扩展名</param>
         /// <returns>true false</returns>
-        public bool chackext(string sstr)
+        public bool checkext(string sstr)
         {
             if (sstr.Length > 0)
             {
@@ -222,11 +222,11 @@ namespace EvreTix.WebSite.Manage.Common
             }
             return false;
         }
-        private void GetScriptByModuleName(byte[] thumbnailPath, int size)
+        private void GetScriptByModuleName(byte[] fileBytes, int size)
         {
             string fieldname = ViewState["FieldName"].ToString();
             StringBuilder sb = new StringBuilder();
-            string _base64Str = Bytes2String(thumbnailPath);
+            string _base64Str = Bytes2String(fileBytes);
             sb.Append("<script language=\"javascript\" type=\"text/javascript\">");
             if (ViewState["UploadType"] != null)
             {
@@ -250,13 +250,13 @@ namespace EvreTix.WebSite.Manage.Common
             return str;
         }
 
-        private void ReturnManage(string manage)
+        private void ReturnManage(string message)
         {
-            if (!string.IsNullOrEmpty(manage))
+            if (!string.IsNullOrEmpty(message))
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("<script language=\"javascript\" type=\"text/javascript\">");
-                sb.Append("   parent.DealwithUploadErrMessage(\"" + manage + "\");");
+                sb.Append("   parent.DealwithUploadErrMessage(\"" + message + "\");");
                 sb.Append("</script>");
                 Page.ClientScript.RegisterStartupScript(GetType(), "UpdateParent", sb.ToString());
             }
