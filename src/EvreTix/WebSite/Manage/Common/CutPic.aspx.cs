@@ -38,7 +38,7 @@ public class manage_Common_CutPic : CustomerPageAction, IRequiresSessionState
 
     protected void Cut_Click(object sender, EventArgs e)
     {
-        Pic = Convert.ToString(Request.Form["iP"]);
+        Pic = Request.Form["iP"];
         int ScaleWidth = Convert.ToInt32(Math.Round(Convert.ToDouble(Request.Form["iw"])));
         int ScaleHeight = Convert.ToInt32(Math.Round(Convert.ToDouble(Request.Form["ih"])));
         int PointX = Convert.ToInt32(Math.Round(Convert.ToDouble(Request.Form["ix"])));

@@ -87,9 +87,7 @@ namespace EvreTix.WebSite.Manage.Common
                         {
                             tips = "图片";
                             byte[] fileData = (byte[])odt.Rows[0][ViewState["FieldName"].ToString()];
-                            string str = "";
-                            str = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + HttpUtility.UrlEncode(Request.QueryString["Gid"]) + "&ModeID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FileName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
-                            TxtView.Text = str;
+                            TxtView.Text = "<a href='" + customPath2 + "Content/ShowPic.aspx?Gid=" + HttpUtility.UrlEncode(Request.QueryString["Gid"]) + "&ModeID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FileName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "' target='_blank'>预览图片</a>" + " <a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
                             FupFile.Visible = false;
                             BtnUpload.Visible = false;
                         }
@@ -158,7 +156,6 @@ namespace EvreTix.WebSite.Manage.Common
             int size = FupFile.PostedFile.ContentLength;
             byte[] fileBytes = new byte[size];
             fs.Read(fileBytes, 0, size);
-            string fileName = GetFileName(FupFile.PostedFile.FileName);
             GetScriptByModuleName(fileBytes, size);
         }
         private string tips = "文件";
@@ -183,8 +180,6 @@ namespace EvreTix.WebSite.Manage.Common
             }
             try
             {
-                string file_type = FupFile.PostedFile.ContentType;
-                int file_length = FupFile.PostedFile.ContentLength;
                 InitEntity();
                 LblMessage.Text = tips+"入库成功！<a href='" + customPath2 + "Common/FileInData.aspx?Showtype=" + HttpUtility.UrlEncode((string)ViewState["Showtype"]) + "&ModelID=" + HttpUtility.UrlEncode((string)ViewState["ModelId"]) + "&FieldName=" + HttpUtility.UrlEncode((string)ViewState["FieldName"]) + "&NodeId=" + HttpUtility.UrlEncode((string)ViewState["NodeId"]) + "&re=1'>重新上传</a>";
                 BtnUpload.Visible = false;
@@ -246,8 +241,7 @@ namespace EvreTix.WebSite.Manage.Common
         private string Bytes2String(byte[] bytes)
         {
             //使用Convert.ToBase64String()将得到image的byte数组转换为字符串
-            string str = System.Convert.ToBase64String(bytes);
-            return str;
+            return System.Convert.ToBase64String(bytes);
         }
 
         private void ReturnManage(string message)
@@ -264,9 +258,6 @@ namespace EvreTix.WebSite.Manage.Common
 
         protected void lbtn1_Click(object sender, EventArgs e)
         {
-            B_ModelField bll = new B_ModelField();
-            B_Content bc = new B_Content();
-            B_Node bnode = new B_Node();
             B_Model Model = new B_Model();
             string Gid = "";
             string ModelID = "";
@@ -276,7 +267,6 @@ namespace EvreTix.WebSite.Manage.Common
             FieldName = Request.QueryString["FieldName"];
             M_CommonData tmpCommonData = bc.GetCommonData(DataConverter.CLng(Gid));
             DataSet GetFields = Model.ModelFieldSet(DataConverter.CLng(ModelID));
-            DataTable DT = GetFields.Tables[0];
             if (GetFields != null && GetFields.Tables.Count > 0 && GetFields.Tables[0].Rows.Count > 0)
             {
                 for (int i = 0; i < GetFields.Tables[0].Rows.Count; i++)
